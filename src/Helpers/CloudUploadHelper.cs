@@ -1,0 +1,98 @@
+using braratroNet.Common.Logging;
+using braratroNet.Common.Logging.Log4Net;
+using braratroNet.Common.Web;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+
+namespace midaRex.Pos.Synchronization.Helpers
+{
+	public static class CloudUploadHelper
+	{
+		private static readonly ILog Log = BraratroBizLogManager.GetLogger(typeof(CloudUploadHelper));
+
+		public static FileToSend GetFileToSendByPath(string filePath)
+		{
+			string fileName = Path.GetFileName(filePath);
+			byte[] bytes = File.ReadAllBytes(filePath);
+			return new FileToSend(bytes, fileName);
+		}
+
+		public static void ZipDirectory(string directoryPath, string name)
+		{
+			ZipFile.CreateFromDirectory(directoryPath, name);
+		}
+
+		public static FileToSend ReadAndZip(string filePath)
+		{
+			// ReadWrite sharing lets a file that another process still has open for writing be
+			// read, such as an active log.
+			using (FileStream fileStream = File.Open(filePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
+			{
+				using (MemoryStream memoryStream = new MemoryStream())
+				{
+					// leaveOpen is true so the memory stream survives disposing the archive. The
+					// archive must be disposed before ToArray, because the zip directory is only
+					// written on dispose.
+					using (ZipArchive zipArchive = new ZipArchive((Stream)memoryStream, ZipArchiveMode.Create, true, Encoding.UTF8))
+					{
+						using (Stream destination = zipArchive.CreateEntry(Path.GetFileName(fileStream.Name) ?? "").Open())
+							fileStream.CopyTo(destination);
+					}
+					// For example, "sync.log" is sent as "sync.log.zip" and holds one entry named
+					// "sync.log".
+					return new FileToSend(memoryStream.ToArray(), Path.GetFileName(fileStream.Name) + ".zip");
+				}
+			}
+		}
+
+		private static HttpRequestMessage CreateSelectelUploadRequest(FileToSend file, string baseUploadPath, IDictionary<string, string> headers)
+		{
+			// Path.Combine inserts backslashes on Windows; they are turned into forward slashes so
+			// the result is a usable URL path.
+			string requestUri = Path.Combine(baseUploadPath, file.FileName).Replace("\\", "/");
+			HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Put, requestUri);
+			foreach (KeyValuePair<string, string> keyValuePair in (IEnumerable<KeyValuePair<string, string>>)headers)
+				httpRequestMessage.Headers.Add(keyValuePair.Key, keyValuePair.Value);
+			httpRequestMessage.Content = (HttpContent)new ByteArrayContent(file.FileContent);
+			httpRequestMessage.Content.Headers.ContentLength = new long?((long)file.FileContent.Length);
+			// The content type is always application/zip, whatever the file holds.
+			httpRequestMessage.Content.Headers.ContentType = new MediaTypeHeaderValue("application/zip");
+			return httpRequestMessage;
+		}
+
+		public static string[] Upload(List<FileToSend> filesToSend, string uploadpath, Dictionary<string, string> httpHeaders)
+		{
+			List<string> stringList = new List<string>();
+			foreach (FileToSend file in filesToSend)
+			{
+				HttpRequestMessage message = CreateSelectelUploadRequest(file, uploadpath, httpHeaders);
+				Log.Debug((object)string.Format("Uploading file {0} ({1} bytes) to uri {2}...", (object)file.FileName, (object)file.FileContent.Length, (object)message.RequestUri));
+				HttpResponseMessage result;
+				try
+				{
+					// This blocks on the async send; it can deadlock if called on a thread with a
+					// synchronization context.
+					result = HttpClientHolder.HttpClient.SendAsync(message).Result;
+				}
+				catch (Exception ex)
+				{
+					// A failed file is logged and skipped, so the other files are still uploaded.
+					Log.Warn(string.Format("Cannot upload file {0} to uri {1}.", (object)file.FileName, (object)message.RequestUri), ex);
+					continue;
+				}
+				if (result.IsSuccessStatusCode)
+					stringList.Add(message.RequestUri.ToString());
+				else
+					Log.Warn(string.Format("Cannot upload file {0} to uri {1}. Http status code {2}.", (object)file.FileName, (object)message.RequestUri, (object)result.StatusCode));
+			}
+			// Holds the addresses of successful uploads only, in input order; it is empty if every
+			// upload failed.
+			return stringList.ToArray();
+		}
+	}
+}
