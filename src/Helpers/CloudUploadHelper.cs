@@ -8,6 +8,7 @@ using System.IO.Compression;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
+using midaRex.Pos.Synchronization.FileUpload;
 
 namespace midaRex.Pos.Synchronization.Helpers
 {
