@@ -84,12 +84,15 @@ namespace midaRex.Pos.Synchronization.Helpers
 				{
 					// A failed file is logged and skipped, so the other files are still uploaded.
 					Log.Warn(string.Format("Cannot upload file {0} to uri {1}.", (object)file.FileName, (object)message.RequestUri), ex);
+					message.Dispose();
 					continue;
 				}
 				if (result.IsSuccessStatusCode)
 					stringList.Add(message.RequestUri.ToString());
 				else
 					Log.Warn(string.Format("Cannot upload file {0} to uri {1}. Http status code {2}.", (object)file.FileName, (object)message.RequestUri, (object)result.StatusCode));
+				result.Dispose();
+				message.Dispose();
 			}
 			// Holds the addresses of successful uploads only, in input order; it is empty if every
 			// upload failed.

@@ -62,24 +62,28 @@ namespace midaRex.Pos.Synchronization.Services
 
 		public void Dispose()
 		{
-			// Close can throw on a faulted channel; Abort then releases it without a graceful
-			// shutdown.
+			// Close can throw on a faulted channel; Abort then releases it and its factory without
+			// a graceful shutdown.
 			try
 			{
 				((ICommunicationObject)this.wcfChannel).Close();
+				this._channelFactory.Close();
 			}
 			catch (CommunicationException ex1)
 			{
 				this.wcfChannel.Abort();
+				this._channelFactory.Abort();
 			}
 			catch (TimeoutException ex2)
 			{
 				this.wcfChannel.Abort();
+				this._channelFactory.Abort();
 			}
 			catch (Exception ex)
 			{
 				// Unexpected failures still abort the channel, but are rethrown to the caller.
 				this.wcfChannel.Abort();
+				this._channelFactory.Abort();
 				throw;
 			}
 		}
