@@ -32,14 +32,14 @@ namespace midaRex.Pos.Synchronization.Helpers
 		{
 			// ReadWrite sharing lets a file that another process still has open for writing be
 			// read, such as an active log.
-			using (FileStream fileStream = File.Open(filePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
+			using (FileStream fileStream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			{
 				using (MemoryStream memoryStream = new MemoryStream())
 				{
 					// leaveOpen is true so the memory stream survives disposing the archive. The
 					// archive must be disposed before ToArray, because the zip directory is only
 					// written on dispose.
-					using (ZipArchive zipArchive = new ZipArchive((Stream)memoryStream, ZipArchiveMode.Create, true, Encoding.UTF8))
+					using (ZipArchive zipArchive = new ZipArchive(memoryStream, ZipArchiveMode.Create, true, Encoding.UTF8))
 					{
 						using (Stream destination = zipArchive.CreateEntry(Path.GetFileName(fileStream.Name) ?? "").Open())
 							fileStream.CopyTo(destination);
@@ -57,10 +57,10 @@ namespace midaRex.Pos.Synchronization.Helpers
 			// the result is a usable URL path.
 			string requestUri = Path.Combine(baseUploadPath, file.FileName).Replace("\\", "/");
 			HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Put, requestUri);
-			foreach (KeyValuePair<string, string> keyValuePair in (IEnumerable<KeyValuePair<string, string>>)headers)
+			foreach (KeyValuePair<string, string> keyValuePair in headers)
 				httpRequestMessage.Headers.Add(keyValuePair.Key, keyValuePair.Value);
-			httpRequestMessage.Content = (HttpContent)new ByteArrayContent(file.FileContent);
-			httpRequestMessage.Content.Headers.ContentLength = new long?((long)file.FileContent.Length);
+			httpRequestMessage.Content = new ByteArrayContent(file.FileContent);
+			httpRequestMessage.Content.Headers.ContentLength = file.FileContent.Length;
 			// The content type is always application/zip, whatever the file holds.
 			httpRequestMessage.Content.Headers.ContentType = new MediaTypeHeaderValue("application/zip");
 			return httpRequestMessage;
@@ -72,7 +72,7 @@ namespace midaRex.Pos.Synchronization.Helpers
 			foreach (FileToSend file in filesToSend)
 			{
 				HttpRequestMessage message = CreateSelectelUploadRequest(file, uploadpath, httpHeaders);
-				Log.Debug((object)string.Format("Uploading file {0} ({1} bytes) to uri {2}...", (object)file.FileName, (object)file.FileContent.Length, (object)message.RequestUri));
+				Log.Debug(string.Format("Uploading file {0} ({1} bytes) to uri {2}...", file.FileName, file.FileContent.Length, message.RequestUri));
 				HttpResponseMessage result;
 				try
 				{
@@ -83,14 +83,14 @@ namespace midaRex.Pos.Synchronization.Helpers
 				catch (Exception ex)
 				{
 					// A failed file is logged and skipped, so the other files are still uploaded.
-					Log.Warn(string.Format("Cannot upload file {0} to uri {1}.", (object)file.FileName, (object)message.RequestUri), ex);
+					Log.Warn(string.Format("Cannot upload file {0} to uri {1}.", file.FileName, message.RequestUri), ex);
 					message.Dispose();
 					continue;
 				}
 				if (result.IsSuccessStatusCode)
 					stringList.Add(message.RequestUri.ToString());
 				else
-					Log.Warn(string.Format("Cannot upload file {0} to uri {1}. Http status code {2}.", (object)file.FileName, (object)message.RequestUri, (object)result.StatusCode));
+					Log.Warn(string.Format("Cannot upload file {0} to uri {1}. Http status code {2}.", file.FileName, message.RequestUri, result.StatusCode));
 				result.Dispose();
 				message.Dispose();
 			}

@@ -13,7 +13,7 @@ namespace midaRex.Pos.Synchronization.Helpers
 		public static readonly string PosIdParam = "posId";
 		public static readonly string ResponseValidTillParam = "responseValidTill";
 		private static readonly string SyncControllerName = "synchronize";
-		private static readonly Lazy<SyncUrlHelperSingleton> Lazy = new Lazy<SyncUrlHelperSingleton>((Func<SyncUrlHelperSingleton>)(() => new SyncUrlHelperSingleton()));
+		private static readonly Lazy<SyncUrlHelperSingleton> Lazy = new Lazy<SyncUrlHelperSingleton>(() => new SyncUrlHelperSingleton());
 		private static readonly ILog Log = BraratroBizLogManager.GetLogger(typeof(SyncUrlHelperSingleton));
 		private Uri baseUri;
 
@@ -37,20 +37,20 @@ namespace midaRex.Pos.Synchronization.Helpers
 			{
 				Port = port == 0 ? 9900 : port
 			}.Uri;
-			SyncUrlHelperSingleton.Log.Info((object)("Http sync base url was update: " + this.baseUri.AbsoluteUri));
+			SyncUrlHelperSingleton.Log.Info("Http sync base url was update: " + this.baseUri.AbsoluteUri);
 		}
 
 		public Uri GetUri(string controllerMethodName, NameValueCollection parameters = null)
 		{
-			return this.GetUri(controllerMethodName, parameters != null ? parameters.ToUrlString() : (string)null);
+			return this.GetUri(controllerMethodName, parameters != null ? parameters.ToUrlString() : null);
 		}
 
 		private Uri GetUri(string controllerMethodName, string requestParams)
 		{
 			// UpdateBaseUri must be called before any address is built.
-			if (this.baseUri == (Uri)null)
+			if (this.baseUri == null)
 				throw new InvalidOperationException("Base url was not set");
-			return new Uri(this.baseUri, requestParams.IsNullOrEmpty() ? string.Format("/api/0/{0}/{1}", (object)SyncUrlHelperSingleton.SyncControllerName, (object)controllerMethodName) : string.Format("/api/0/{0}/{1}?{2}", (object)SyncUrlHelperSingleton.SyncControllerName, (object)controllerMethodName, (object)requestParams));
+			return new Uri(this.baseUri, requestParams.IsNullOrEmpty() ? string.Format("/api/0/{0}/{1}", SyncUrlHelperSingleton.SyncControllerName, controllerMethodName) : string.Format("/api/0/{0}/{1}?{2}", SyncUrlHelperSingleton.SyncControllerName, controllerMethodName, requestParams));
 		}
 	}
 }

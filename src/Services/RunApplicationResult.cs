@@ -23,7 +23,7 @@ namespace midaRex.Pos.Synchronization.Services
 
 		public override string ToString()
 		{
-			return string.Format("{0} ({1})", (object)this.ExecutionResult, (object)this.ExitCode);
+			return string.Format("{0} ({1})", this.ExecutionResult, this.ExitCode);
 		}
 
 		/// <summary>

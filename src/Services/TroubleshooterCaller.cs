@@ -15,12 +15,12 @@ namespace midaRex.Pos.Synchronization.Services
 		{
 			// The pipe name is used directly as the endpoint address, so it must be a valid
 			// net.pipe address.
-			this._channelFactory = new ChannelFactory<ITroubleshooterPipeService>(new ServiceEndpoint(ContractDescription.GetContract(typeof(ITroubleshooterPipeService)), (Binding)new NetNamedPipeBinding(), new EndpointAddress(pipeName)));
+			this._channelFactory = new ChannelFactory<ITroubleshooterPipeService>(new ServiceEndpoint(ContractDescription.GetContract(typeof(ITroubleshooterPipeService)), new NetNamedPipeBinding(), new EndpointAddress(pipeName)));
 			this.Channel = this._channelFactory.CreateChannel();
 			// The proxy returned by CreateChannel also implements IChannel, which exposes Open,
 			// Close and Abort.
 			this.wcfChannel = (IChannel)this.Channel;
-			((ICommunicationObject)this.wcfChannel).Open();
+			this.wcfChannel.Open();
 		}
 
 		/// <summary>
@@ -31,9 +31,9 @@ namespace midaRex.Pos.Synchronization.Services
 			// Only a faulted channel counts as dead; a closed channel still reports alive.
 			try
 			{
-				return ((ICommunicationObject)this.wcfChannel).State != CommunicationState.Faulted;
+				return this.wcfChannel.State != CommunicationState.Faulted;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return false;
 			}
@@ -54,7 +54,7 @@ namespace midaRex.Pos.Synchronization.Services
 				// UnknownError without an exit code instead of being thrown.
 				return this.Channel.ExecuteApplication(filePath, signature, commandLineParameters);
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return new RunApplicationResult(RunApplicationResult.ExecuteApplicationResult.UnknownError);
 			}
@@ -66,20 +66,20 @@ namespace midaRex.Pos.Synchronization.Services
 			// a graceful shutdown.
 			try
 			{
-				((ICommunicationObject)this.wcfChannel).Close();
+				this.wcfChannel.Close();
 				this._channelFactory.Close();
 			}
-			catch (CommunicationException ex1)
+			catch (CommunicationException)
 			{
 				this.wcfChannel.Abort();
 				this._channelFactory.Abort();
 			}
-			catch (TimeoutException ex2)
+			catch (TimeoutException)
 			{
 				this.wcfChannel.Abort();
 				this._channelFactory.Abort();
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				// Unexpected failures still abort the channel, but are rethrown to the caller.
 				this.wcfChannel.Abort();
