@@ -57,8 +57,8 @@ namespace midaRex.Pos.Synchronization.Helpers
 			// the result is a usable URL path.
 			string requestUri = Path.Combine(baseUploadPath, file.FileName).Replace("\\", "/");
 			HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Put, requestUri);
-			foreach (KeyValuePair<string, string> keyValuePair in headers)
-				httpRequestMessage.Headers.Add(keyValuePair.Key, keyValuePair.Value);
+			foreach (KeyValuePair<string, string> header in headers)
+				httpRequestMessage.Headers.Add(header.Key, header.Value);
 			httpRequestMessage.Content = new ByteArrayContent(file.FileContent);
 			httpRequestMessage.Content.Headers.ContentLength = file.FileContent.Length;
 			// The content type is always application/zip, whatever the file holds.
@@ -68,7 +68,7 @@ namespace midaRex.Pos.Synchronization.Helpers
 
 		public static string[] Upload(List<FileToSend> filesToSend, string uploadpath, Dictionary<string, string> httpHeaders)
 		{
-			List<string> stringList = new List<string>();
+			List<string> uploadedUris = new List<string>();
 			foreach (FileToSend file in filesToSend)
 			{
 				HttpRequestMessage message = CreateSelectelUploadRequest(file, uploadpath, httpHeaders);
@@ -88,7 +88,7 @@ namespace midaRex.Pos.Synchronization.Helpers
 					continue;
 				}
 				if (result.IsSuccessStatusCode)
-					stringList.Add(message.RequestUri.ToString());
+					uploadedUris.Add(message.RequestUri.ToString());
 				else
 					Log.Warn(string.Format("Cannot upload file {0} to uri {1}. Http status code {2}.", file.FileName, message.RequestUri, result.StatusCode));
 				result.Dispose();
@@ -96,7 +96,7 @@ namespace midaRex.Pos.Synchronization.Helpers
 			}
 			// Holds the addresses of successful uploads only, in input order; it is empty if every
 			// upload failed.
-			return stringList.ToArray();
+			return uploadedUris.ToArray();
 		}
 	}
 }
